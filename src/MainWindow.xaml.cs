@@ -35,7 +35,7 @@ namespace GTA_Online_Solo_Public_Session
 
         public void Button01_Click(object sender, RoutedEventArgs e)
         {
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            Application.Current.Dispatcher.Invoke(new Action(async delegate
             {
                 Button01.IsEnabled = false;
                 string DownloadLink = null;
@@ -60,19 +60,20 @@ namespace GTA_Online_Solo_Public_Session
                     using (WebClient client = new WebClient())
                     {
                         ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                        client.DownloadFile(DownloadLink, PSSuspendFilePath);
+                        try { await client.DownloadFileTaskAsync(DownloadLink, PSSuspendFilePath); }
+                        catch (Exception ex) { TextBlock03.Text = ex.Message; Button01.IsEnabled = true; return; }
                     }
                 }
 
                 TextBlock03.Text = "Suspending " + process + " for 12 seconds";
-                Process.Start(PSSuspendFilePath, process);
+                Process.Start(PSSuspendFilePath, process)?.Dispose();
                 Timer(12, "Suspending " + process + " for #timer# seconds", Resume);
             }));
         }
         int Resume()
         {
             TextBlock03.Text = "Resumed";
-            Process.Start(PSSuspendFilePath, "-r " + process);
+            Process.Start(PSSuspendFilePath, "-r " + process)?.Dispose();
             Timer(3, "Resumed", Idle);
             return 0;
         }
@@ -93,7 +94,8 @@ namespace GTA_Online_Solo_Public_Session
                 if (duration-- == 0)
                 {
                     dt.Stop();
-                    try { method(); } catch { }
+                    try { method(); }
+                    catch (Exception ex) { TextBlock03.Text = ex.Message; Button01.IsEnabled = true; }
                 }
                 else { TextBlock03.Text = text.Replace("#timer#", duration + ""); }
             };
